@@ -11,13 +11,9 @@ using System.Xml.Serialization;
 using System.Threading;
 using System.Diagnostics;
 using LSMPAK.View;
-using LSMPAK.Resource.Localization;
-using CRDKS.Message;
-using LSMPAK.Resources;
 using ComLib;
 using LSMPAK;
 using LSMPAK.Model;
-using MTDGIC.Calculate;
 
 
 namespace LSMPAK

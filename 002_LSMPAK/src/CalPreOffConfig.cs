@@ -1,5 +1,5 @@
 using System.Xml.Serialization;
-using ComLib.Commander;
+using static ComLib.Commander;
 
 namespace LSMPAK
 {

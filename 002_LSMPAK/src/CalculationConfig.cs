@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using ComLib.ParameterSetModel;
+using static ComLib.ParameterSetModel;
 using LSMPAK.Model;
 using ComLib;
 namespace LSMPAK

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using ComLib;
-using ComLib.ParameterSetModel;
+using static ComLib.ParameterSetModel;
 using LSMPAK.Model;
 
 namespace LSMPAK

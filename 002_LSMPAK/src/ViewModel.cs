@@ -1,5 +1,5 @@
 using ComLib;
-using ComLib.Commander;
+using static ComLib.Commander;
 using Prism.Mvvm;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

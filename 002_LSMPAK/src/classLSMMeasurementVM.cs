@@ -14,7 +14,6 @@ using System.Resources;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using LSMPAK.View;
-using C1.WPF.FlexChart;
 
 namespace LSMPAK
 {
@@ -420,7 +419,7 @@ namespace LSMPAK
                 string b = (string)Application.Current.FindResource("CRDKS_ClearMeasuredValueMsg1");
                 string c = (string)Application.Current.FindResource("CRDKS_YES");
                 string d = (string)Application.Current.FindResource("CRDKS_NO");
-                MessageDlgNoneIcon mdl = new MessageDlgNoneIcon(title: a, message: b, YESButton: c, NOButton: d, IsYESNODlg: true);
+                MessageDlgNoneIcon mdl = new MessageDlgNoneIcon(title: a, message: b, leftBtnMsg: c, rightBtnMsg: d, Icon: true);
                 MainWindow parentWindow = (Application.Current.MainWindow as MainWindow);
                 // The owner is the main window, so the dialog stays modal to it and centers over
                 // it. The cast gives null if MainWindow is another type.

@@ -142,7 +142,7 @@ namespace ComLib
 			string CommunicationMethod = LSMPAK.App.AppSettings.CommunicationMethod;
 			string IPAddressSearchRangeMin = LSMPAK.App.AppSettings.IPAddressSearchRange_Min;
 			string IPAddressSearchRangeMax = LSMPAK.App.AppSettings.IPAddressSearchRange_Max;
-			int IPAddressSearchCount = LSMPAK.App.AppSettings.IPAddressSearchCount;
+			string IPAddressSearchCount = LSMPAK.App.AppSettings.IPAddressSearchCount;
 
 			// Any value other than "Ethernet" falls back to USB serial ports. The range strings
 			// must parse as IP addresses or Parse throws.

@@ -1694,7 +1694,7 @@ namespace ComLib
             if (Rebooting) { return; }
             ControllerSerialNo = TheCommander.GINSP_MSERIAL();
             // Only a virtual COM port has a port name. Every other port type shows "-".
-            if (TheCommander.thePortBuffer.thePort.PortType == Port.enumPortType.VCP) { COMNo = ((VCPPort)TheCommander.thePortBuffer.thePort).PortName; }
+            if (TheCommander.thePortBuffer.thePort.PortType == BasePort.enumPortType.VCP) { COMNo = ((VCPPort)TheCommander.thePortBuffer.thePort).PortName; }
             else { COMNo = "-"; }
 
             NetIFExist = TheCommander.GIFBD_CONNECT();
@@ -2017,7 +2017,7 @@ namespace ComLib
             // On a virtual COM port, EEPROM defaults are restored and the original length unit is
             // always written back before a system reset. On other ports the unit is written back,
             // with another reset, only if the defaults changed it.
-            if (ParentLSMobj.TheLSMModel.TheCommander.thePortBuffer.thePort.PortType == Port.enumPortType.VCP)
+            if (ParentLSMobj.TheLSMModel.TheCommander.thePortBuffer.thePort.PortType == BasePort.enumPortType.VCP)
             {
                 await TheCommander.PSYS_INIEEP_Async();
                 TheCommander.SSYS_UNIT(OriginalLengthUnit);

@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows;
 using Prism.Mvvm;
 using ComLib;
-using ComLib.Commander;
+using static ComLib.Commander;
 
 using System.Windows.Media;
 

@@ -1,5 +1,5 @@
 using LSMPAK.ViewModels;
-using ComLib.Commander;
+using static ComLib.Commander;
 using Prism.Mvvm;
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-using ComLib.Commander;
+using static ComLib.Commander;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -149,7 +149,7 @@ namespace LSMPAK.Model
         {
             List<classLSMErrorEntry> ResultList = new List<classLSMErrorEntry>();
             // No flags set gives an empty list, not null.
-            if (Flags == enumErrorFlags.ERROR_None) return ResultList;
+            if (Flags == enumErrorFlags.NoError) return ResultList;
 
             foreach(var Code in EnumToEntryDictionary.Keys)
             {

@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Interop;
 using System.Windows.Navigation;
 
-using LSMPAK.Commands;
 using LSMPAK.ViewModels;
 
 namespace LSMPAK.View

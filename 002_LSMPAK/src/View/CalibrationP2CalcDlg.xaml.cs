@@ -1,5 +1,3 @@
-using LSMPAK.DeviceControl;
-using LSMPAK.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using ComLib.Commander;
+using static ComLib.Commander;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using ComLib.Commander;
+using static ComLib.Commander;
 using Microsoft.Win32;
 	
 namespace LSMPAK.View
@@ -30,7 +30,7 @@ namespace LSMPAK.View
         private void GotoHome_OnButtonClick(object sender, RoutedEventArgs e)
         {
             MainWindow mainWindow = Application.Current.MainWindow as MainWindow;
-			mainWindow.Navigate(enumViewKind.View_Home);
+			mainWindow.Navigate(0);
         }
 
         private void Hint_OnButtonClick(object sender, RoutedEventArgs e)
@@ -116,7 +116,7 @@ namespace LSMPAK.View
                         lsm.TheLSMModel.QueryResetLSM = true;
                         lsm.TheLSMModel.MeasurementSettingFileName = "";
                     }
-                    mainWindow.Navigate(enumViewKind.View_Home);
+                    mainWindow.Navigate(0);
                 }
             }
         }

@@ -17,13 +17,9 @@ using LSMPAK.Model;
 
 using System.Collections.Concurrent;
 using System.Windows.Threading;
-using LSMPAK.Component.Controls;
 using LSMPAK.ViewModels;
 using ComLib;
-using ComLib.LSMComm;
-using ComLib.Interface.Model;
 using System.Windows.Markup;
-using LSMPAK.Resources.Language;
 
 namespace LSMPAK.View
 {

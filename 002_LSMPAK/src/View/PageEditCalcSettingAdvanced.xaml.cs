@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using LSMPAK.Component.Controls;
 
 using LSMPAK.View;
 using LSMPAK.Model;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using LSMPAK.View;
-using LSMPAK.Component.Controls;
 using LSMPAK.Component.List;
 
 

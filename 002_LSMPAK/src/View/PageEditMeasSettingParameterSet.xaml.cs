@@ -99,7 +99,7 @@ namespace LSMPAK.View
                     // CCPM選択時、編集用面セグメントにOFFのものは信号処理点灯しないので、ONだけ保持する。
                     //  1.既存点灯チェックなしのまま編集用面を編集状態でCCPMの編集用\設定パラメータセットスクリーンへ移る際に、編集用面セグメントのチェックなしが信号処理点灯に残ってしまう不具合を解消。
                     //    既存か否かを知るために画面押下時にLSMModelへセグメント情報を退避しておいても、上記状況ではその先まで保持できないので、ここで処理する。
-                    if ((int)_commonSetting.CurrentLSMVM.SpecificationMethod.Value == (int)ComLib.ParameterSetModel.enumSpecificationMethod.CCPM)
+                    if ((int)_commonSetting.CurrentLSMVM.SpecificationMethod.Value == (int)ComLib.enumSpecificationMethod.Segment)
                     {
                         for (int i = 0; i < 7; i++)
                         {

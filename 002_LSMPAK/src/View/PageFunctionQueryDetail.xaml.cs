@@ -3,7 +3,7 @@ using LSMPAK.Component.List;
 using LSMPAK.ViewModels;
 
 using ComLib;
-using ComLib.Commander;
+using static ComLib.Commander;
 
 using System;
 using System.IO;
@@ -36,7 +36,7 @@ namespace LSMPAK.View
         private void GotoHome_OnButtonClick(object sender, RoutedEventArgs e)
         {
             var mainWindow = Application.Current.MainWindow as MainWindow;
-            mainWindow.Navigate(PageName.PageTopHome);
+            mainWindow.Navigate(0);
         }
 
         private void Hint_OnButtonClick(object sender, RoutedEventArgs e)
@@ -127,7 +127,7 @@ namespace LSMPAK.View
                     
                     // Returning home is needed because the devices are recognized again from the
                     // start after a unit change.
-                    mainWindow.Navigate(PageName.PageTopHome);
+                    mainWindow.Navigate(0);
                 }
             }
         }
@@ -315,7 +315,7 @@ namespace LSMPAK.View
         private void QueryInitializeSetting_OnButtonClick(object sender, RoutedEventArgs e)
         {
             var mainWindow = Application.Current.MainWindow as MainWindow;
-            mainWindow.Navigate(PageName.PageTopHome);
+            mainWindow.Navigate(0);
         }
         
         private void DetailDeviceFrame_Loaded(object sender, RoutedEventArgs e)

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Windows.Threading;
 using LSMPAK.Model;
 using LSMPAK.ViewModels;
-using ComLib.Commander.Controller;
 
 namespace LSMPAK.View
 {

@@ -2,7 +2,7 @@ using System.Windows;
 
 using LSMPAK.ViewModels;
 
-using ComLib.Commander;
+using static ComLib.Commander;
 
 namespace LSMPAK.View
 {

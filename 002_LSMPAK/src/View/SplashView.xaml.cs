@@ -1,3 +1,4 @@
+using LSMPAK.ViewModels;
 using System.Windows;
 
 namespace LSMPAK.View

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using LSMPAK.ViewModels;
-using LSMPAK.Component.Tab;
+using LSMPAK.Component.List;
 
 namespace LSMPAK.View
 {
@@ -46,7 +46,7 @@ namespace LSMPAK.View
             {
                 if (_commonSetting.Calculation.TagertMeasurementItems.Value[i].IsSelected)
                 {
-                    CalcItem calcItem = new CalcItem(_commonSetting.Calculation.TagertMeasurementItems.Value[i]);
+                    ItemEgridItem calcItem = new ItemEgridItem(_commonSetting.Calculation.TagertMeasurementItems.Value[i]);
                     calcItem.Style = style;
                     wpanelCalcItems.Children.Add(calcItem);
                 }

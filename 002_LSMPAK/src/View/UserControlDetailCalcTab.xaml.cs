@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using LSMPAK.Common;
-using LSMPAK.Views;
 using LSMPAK.ViewModels;
 
 //-------------------------------------------------------------------------

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using LSMPAK.Common;
 using LSMPAK.Model;
 using LSMPAK.ViewModels;
 

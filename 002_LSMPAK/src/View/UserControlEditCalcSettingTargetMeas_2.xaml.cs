@@ -7,7 +7,7 @@ using System.Windows.Documents;
 
 using LSMPAK.ViewModels;
 using LSMPAK.Model;
-using LSMPAK.Model.classCalculationModel;
+using static LSMPAK.Model.classCalculationModel;
 
 namespace LSMPAK.View
 {

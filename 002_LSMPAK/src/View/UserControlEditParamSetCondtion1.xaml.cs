@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using LSMPAK.ViewModels;
-using LSMPAK.Common;
 
 //-------------------------------------------------------------------------
 // -- * Change History ---(Date:yyyy/mm/dd)/-(Version)/-(Name)

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using LSMPAK.ViewModels;
-using LSMPAK.Common;
 
 //-------------------------------------------------------------------------
 // -- * Change History ---(Date:yyyy/mm/dd)/-(Version)/-(Name)

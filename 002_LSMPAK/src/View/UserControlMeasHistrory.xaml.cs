@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using C1.WPF.Chart;
-using ComLib.classLSMMeasurementModel;
+using static ComLib.classLSMMeasurementModel;
 using LSMPAK.ViewModels;
 using C1.WPF.Chart.Annotation;
 using C1.WPF.Chart.Interaction;
@@ -92,7 +92,7 @@ namespace LSMPAK.View
             flexChart.Layers.Add(annotationLayer);
             annolineAdded = false;
             // On the first render the tolerance lines are added; on later renders they are moved.
-            // Update indices follow the add order: AbsoluteValue and NominalTolerance use 0-1 for
+            // Update indices follow the add order: LowerUpperLimit and NominalTolerance use 0-1 for
             // the first series and 2-3 for the second, and MultiLimit uses 0-5 and 6-11. The add
             // branch and the update branch must keep the same order and count.
             flexChart.Rendering += (s, e) => {
@@ -114,7 +114,7 @@ namespace LSMPAK.View
                     //１系列目
                     //公差線を追加
                     Brush Mainbrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0070C0"));
-                    if (_commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.AbsoluteValue)
+                    if (_commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.LowerUpperLimit)
                     {
                         AddTolLine(_commonSetting.CurrentLSMVM.ParameterSets.Value[currentMainParameterSetNo].JudgeMethodLowerLimit, 0, Mainbrush, (string)Application.Current.FindResource("CRDKS_Lowerlimit"));
                         AddTolLine(_commonSetting.CurrentLSMVM.ParameterSets.Value[currentMainParameterSetNo].JudgeMethodUpperLimit, 0, Mainbrush, (string)Application.Current.FindResource("CRDKS_Upperlimit"));
@@ -158,7 +158,7 @@ namespace LSMPAK.View
                     {
                         //公差線を追加
                         Brush Subbrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF7030A0"));
-                        if (_commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.AbsoluteValue)
+                        if (_commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.LowerUpperLimit)
                         {
                             AddTolLine(_commonSetting.CurrentLSMVM.ParameterSets.Value[currentSubParameterSetNo].JudgeMethodLowerLimit, 1, Subbrush, (string)Application.Current.FindResource("CRDKS_Lowerlimit"));
                             AddTolLine(_commonSetting.CurrentLSMVM.ParameterSets.Value[currentSubParameterSetNo].JudgeMethodUpperLimit, 1, Subbrush, (string)Application.Current.FindResource("CRDKS_Upperlimit"));
@@ -200,7 +200,7 @@ namespace LSMPAK.View
 
                     //公差線の値を更新する。
                     //１系列目
-                    if (_commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.AbsoluteValue)
+                    if (_commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.LowerUpperLimit)
                     {
                         UpdateTolLine(0, _commonSetting.CurrentLSMVM.ParameterSets.Value[currentMainParameterSetNo].JudgeMethodLowerLimit);
                         UpdateTolLine(1, _commonSetting.CurrentLSMVM.ParameterSets.Value[currentMainParameterSetNo].JudgeMethodUpperLimit);
@@ -237,7 +237,7 @@ namespace LSMPAK.View
                     //２系列目
                     if (_commonSetting.CurrentLSMVM.TwoItems.Value)//2系
                     {
-                        if (_commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.AbsoluteValue)
+                        if (_commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.LowerUpperLimit)
                         {
                             UpdateTolLine(2, _commonSetting.CurrentLSMVM.ParameterSets.Value[currentSubParameterSetNo].JudgeMethodLowerLimit);
                             UpdateTolLine(3, _commonSetting.CurrentLSMVM.ParameterSets.Value[currentSubParameterSetNo].JudgeMethodUpperLimit);

@@ -5,13 +5,11 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
 using ComLib;
-using ComDXMM;
 using Microsoft.Win32;
 using System.Windows.Threading;
-using C1.WPF;
 using C1.WPF.Chart;
 using C1.WPF.Chart.Annotation;
-using ComLib.classLSMMeasurementModel;
+using static ComLib.classLSMMeasurementModel;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 
@@ -88,7 +86,7 @@ namespace LSMPAK.View
                     // 余裕線用アノテーション追加
                     var brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0070C0"));
 
-                    if(_commonSetting.Calculation.JudgeMethod.Value == ComLib.enumJudgeMethod.Tolerance)
+                    if(_commonSetting.Calculation.JudgeMethod.Value == ComLib.enumJudgeMethod.NominalTolerance)
                     {
                         AddTolLine(_commonSetting.Calculation.JudgeMethodLowerLimit.Value, 0, brush, (string)Application.Current.FindResource("CRDKS_Lowerlimit"));
                         AddTolLine(_commonSetting.Calculation.JudgeMethodUpperLimit.Value, 0, brush, (string)Application.Current.FindResource("CRDKS_Upperlimit"));
@@ -130,7 +128,7 @@ namespace LSMPAK.View
                 }
                 else
                 {
-                    if (_commonSetting.Calculation.JudgeMethod.Value == ComLib.enumJudgeMethod.Tolerance)
+                    if (_commonSetting.Calculation.JudgeMethod.Value == ComLib.enumJudgeMethod.NominalTolerance)
                     {
                         UpdateTolLine(0, _commonSetting.Calculation.JudgeMethodLowerLimit.Value);
                         UpdateTolLine(1, _commonSetting.Calculation.JudgeMethodUpperLimit.Value);

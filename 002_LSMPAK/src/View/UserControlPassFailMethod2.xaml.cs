@@ -130,22 +130,22 @@ namespace LSMPAK.View
                             // on the stage settings being declared in ascending order. L3 is
                             // demanded only when MultilimitsNumberOfStageSet orders above
                             // SetStage3.
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage3) && (tbMultiLimitL3.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N3) && (tbMultiLimitL3.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL3Valid = false;
                             }
 
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage4) && (tbMultiLimitL4.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N4) && (tbMultiLimitL4.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL4Valid = false;
                             }
 
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage5) && (tbMultiLimitL5.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N5) && (tbMultiLimitL5.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL5Valid = false;
                             }
 
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage6) && (tbMultiLimitL6.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N6) && (tbMultiLimitL6.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL6Valid = false;
                             }
@@ -227,7 +227,7 @@ namespace LSMPAK.View
 
                             // L3 is demanded, and must lie above L2, only when the stage count
                             // orders above SetStage3.
-                            if (_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage3)
+                            if (_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N3)
                             {
                                 if (tbMultiLimitL3.Text == "")
                                 {
@@ -245,17 +245,17 @@ namespace LSMPAK.View
 
                             // The higher limits are demanded only as far as the stage count
                             // reaches. Their order is checked when they are left themselves.
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage4) && (tbMultiLimitL4.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N4) && (tbMultiLimitL4.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL4Valid = false;
                             }
 
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage5) && (tbMultiLimitL5.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N5) && (tbMultiLimitL5.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL5Valid = false;
                             }
 
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage6) && (tbMultiLimitL6.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N6) && (tbMultiLimitL6.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL6Valid = false;
                             }
@@ -337,7 +337,7 @@ namespace LSMPAK.View
 
                             // L4 is demanded, and must lie above L3, only when the stage count
                             // orders above SetStage4.
-                            if (_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage4)
+                            if (_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N4)
                             {
                                 if (tbMultiLimitL4.Text == "")
                                 {
@@ -360,12 +360,12 @@ namespace LSMPAK.View
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL1Valid = false;
                             }
 
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage5) && (tbMultiLimitL5.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N5) && (tbMultiLimitL5.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL5Valid = false;
                             }
 
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage6) && (tbMultiLimitL6.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N6) && (tbMultiLimitL6.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL6Valid = false;
                             }
@@ -447,7 +447,7 @@ namespace LSMPAK.View
 
                             // L5 is demanded, and must lie above L4, only when the stage count
                             // orders above SetStage5.
-                            if (_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage5)
+                            if (_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N5)
                             {
                                 if (tbMultiLimitL5.Text == "")
                                 {
@@ -474,7 +474,7 @@ namespace LSMPAK.View
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL2Valid = false;
                             }
 
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage6) && (tbMultiLimitL6.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N6) && (tbMultiLimitL6.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL6Valid = false;
                             }
@@ -556,7 +556,7 @@ namespace LSMPAK.View
 
                             // L6 is demanded, and must lie above L5, only when the stage count
                             // orders above SetStage6.
-                            if (_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage6)
+                            if (_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N6)
                             {
                                 if (tbMultiLimitL6.Text == "")
                                 {
@@ -584,7 +584,7 @@ namespace LSMPAK.View
 
                             // Here L3 is demanded only above SetStage3, while L4 was demanded
                             // unconditionally above.
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage3) && (tbMultiLimitL3.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N3) && (tbMultiLimitL3.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL3Valid = false;
                             }
@@ -676,12 +676,12 @@ namespace LSMPAK.View
 
                             // L3 and L4 are demanded only when the stage count reaches them, while
                             // L1, L2 and L5 were demanded unconditionally.
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage3) && (tbMultiLimitL3.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N3) && (tbMultiLimitL3.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL3Valid = false;
                             }
 
-                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > Int_LSMPAK_Mode.CoreParameterSet.MultilimitsStageNumberSet.SetStage4) && (tbMultiLimitL4.Text == ""))
+                            if ((_commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsNumberOfStageSet > ComLib.enumMultilimitsNumberOfStages.N4) && (tbMultiLimitL4.Text == ""))
                             {
                                 _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL4Valid = false;
                             }

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 
-using LSMPAK.Model.classCalculationModel;
+using static LSMPAK.Model.classCalculationModel;
 
 namespace LSMPAK.View
 {

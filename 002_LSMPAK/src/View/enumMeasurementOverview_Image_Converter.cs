@@ -5,7 +5,7 @@ using System.Globalization;
 
 using System.Windows.Data;
 
-using ComLib.ParameterSetModel;
+using static ComLib.ParameterSetModel;
 
 namespace LSMPAK.View
 {

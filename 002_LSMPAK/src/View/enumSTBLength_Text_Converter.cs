@@ -4,7 +4,7 @@ using System.Globalization;
 
 using System.Windows.Data;
 
-using ComLib.Commander;
+using static ComLib.Commander;
 
 namespace LSMPAK.View
 {

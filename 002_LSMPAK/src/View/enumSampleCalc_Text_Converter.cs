@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 
-using ComLib.Commander;
+using static ComLib.Commander;
 
 namespace LSMPAK.View
 {

@@ -1,11 +1,8 @@
-using Prism.Commands;
 using Prism.Mvvm;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System.ComponentModel;
 using System.Windows;
-using static LSMPAK.ViewModels.classLSMSetting;
-using LSMPAK.Views;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +11,7 @@ using System.Text.RegularExpressions;
 using System.IO;
 using System.Xml.Serialization;
 using System.Text;
-using ComLib.Commander;
+using static ComLib.Commander;
 using System.ComponentModel.DataAnnotations;
 using System.Reactive.Linq;
 using System.Data;
@@ -752,9 +749,9 @@ namespace LSMPAK.ViewModels
             {
                 // List
                 this.ListLSMMeasurementVM = ComLib.LSMsManager.GetInstance().LSMsList.Select<LSMclass, classLSMMeasurementVM>(LSMobj => LSMobj.ViewModel.Measurement).ToList();
-                this.ListIONumberOfErrors = this.ListLSMMeasurementVM.Select(measurementVM => measurementVM.NumberOfErrors).ToList();
-                this.ListIONumberOfWarnings = this.ListLSMMeasurementVM.Select(measurementVM => measurementVM.NumberOfWarnings).ToList();
-                this.ListIONumberOfNGs = this.ListLSMMeasurementVM.Select(measurementVM => measurementVM.NumberOfNGs).ToList();
+                this.ListIONumberOfErrors = this.ListLSMMeasurementVM.Select(measurementVM => measurementVM.NumberOfErrors).ToList<IObservable<int>>();
+                this.ListIONumberOfWarnings = this.ListLSMMeasurementVM.Select(measurementVM => measurementVM.NumberOfWarnings).ToList<IObservable<int>>();
+                this.ListIONumberOfNGs = this.ListLSMMeasurementVM.Select(measurementVM => measurementVM.NumberOfNGs).ToList<IObservable<int>>();
                 // The calculation's own counter is appended last, so every list holds at least one
                 // source even when no device is connected.
                 this.ListIONumberOfErrors.Add(this.Calculation.NumberOfErrors);
@@ -796,7 +793,7 @@ namespace LSMPAK.ViewModels
             {
                 // List
                 this.ListLSMMeasurementVM = ComLib.LSMsManager.GetInstance().LSMsList.Select<LSMclass, classLSMMeasurementVM>(LSMobj => LSMobj.ViewModel.Measurement).ToList();
-                this.ListIOIsMeasuring = this.ListLSMMeasurementVM.Select(measurementVM => measurementVM.IsMeasuring).ToList();
+                this.ListIOIsMeasuring = this.ListLSMMeasurementVM.Select(measurementVM => measurementVM.IsMeasuring).ToList<IObservable<bool>>();
 
                 // : AnyLSMIsMeasuring
                 this.AnyLSMIsMeasuring = this.ListIOIsMeasuring.CombineLatest().Select(x => x.Contains(true)).ToReactiveProperty();

@@ -10,7 +10,7 @@ using System.ComponentModel;
 using System.Windows;
 using Reactive.Bindings.Extensions;
 using ComLib;
-using ComLib.Commander;
+using static ComLib.Commander;
 using LSMPAK.Model;
 
 namespace LSMPAK.ViewModels

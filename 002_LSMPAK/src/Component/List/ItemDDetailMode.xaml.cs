@@ -1,4 +1,3 @@
-using LSMPAK.Utils.Converters;
 using LSMPAK.Model;
 using System.Collections.Generic;
 using System.Windows;

@@ -28,7 +28,7 @@ namespace LSMPAK.Component.List
             this.DetailDeviceItemGrid.Children.Clear();
             // DataContext must be a ViewModel. Null or any other type makes the cast yield null,
             // and reading TwoItems then throws.
-            if ((this.DataContext as global::LSMPAK.ViewModels.ViewModel).TwoItems.Value == true)
+            if ((this.DataContext as global::LSMPAK.ViewModel).TwoItems.Value == true)
             {
                 // The dual layout uses ItemA2doubleStop and ItemB1double, in the same columns as
                 // the single layout.

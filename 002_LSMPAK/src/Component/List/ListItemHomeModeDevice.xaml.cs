@@ -49,7 +49,7 @@ namespace LSMPAK.Component.List
             // Clearing first stops repeated calls from stacking duplicate panels.
             this.MeasureItemListGrid.Children.Clear();
             // DataContext must be a ViewModel. Null or another type makes this line throw.
-            if ((this.DataContext as global::LSMPAK.ViewModels.ViewModel).TwoItems.Value == true)
+            if ((this.DataContext as global::LSMPAK.ViewModel).TwoItems.Value == true)
             {
                 var qDeviceInfo = new ItemA2doubleStop();
                 qDeviceInfo.DataContext = this.DataContext;

@@ -1,6 +1,5 @@
 using ComLib;
 using LSMPAK.ViewModels;
-using LSMPAK.Views;
 using Reactive.Bindings;
 using System;
 using System.Globalization;

@@ -1,5 +1,4 @@
-using ComLib.LSMModel;
-using LSMPAK.Logic;
+using static ComLib.LSMModel;
 using LSMPAK.View;
 using LSMPAK.ViewModels;
 using System;
