@@ -162,11 +162,11 @@ namespace LSMPAK.View
                 _commonSetting.CurrentLSMVM.LowCal.Value = null;
 
                 //キャンセルとして処理は完了したから「実施済みのため、計測器を再起動してください」というメッセージ
-                string messageTitle = (string)Application.Current.FindResource("ZALROVIK_Confirmation");
-                string message = (string)Application.Current.FindResource("ZALROVIK_ErrorSaveFileMsg1"); //データは正常に保存されました
+                string messageTitle = (string)Application.Current.FindResource("CRDKS_Confirmation");
+                string message = (string)Application.Current.FindResource("CRDKS_ErrorSaveFileMsg1"); //データは正常に保存されました
                 message += "\r\n";
-                message += (string)Application.Current.FindResource("ZALROVIK_CalibrationMsg11"); //続けて校正を使用としたときにエラーになる可能性があるため
-                string leftBtnMsg = (string)Application.Current.FindResource("ZALROVIK_OK");  //閉じるボタンのタイトル
+                message += (string)Application.Current.FindResource("CRDKS_CalibrationMsg11"); //続けて校正を使用としたときにエラーになる可能性があるため
+                string leftBtnMsg = (string)Application.Current.FindResource("CRDKS_OK");  //閉じるボタンのタイトル
 
                 bool isWarning = false;
 
@@ -271,11 +271,11 @@ namespace LSMPAK.View
                         _commonSetting.CurrentLSMVM.LowCal.Value = null;
 
                         //メッセージを表形　*実行に失敗したら、測定できていない可能性がありますというメッセージ
-                        string messageTitle = (string)Application.Current.FindResource("ZALROVIK_Confirmation");
-                        string message = (string)Application.Current.FindResource("ZALROVIK_ErrorCalibration"); //計測に失敗しました。\r\n
+                        string messageTitle = (string)Application.Current.FindResource("CRDKS_Confirmation");
+                        string message = (string)Application.Current.FindResource("CRDKS_ErrorCalibration"); //計測に失敗しました。\r\n
                         message += "\r\n";
-                        message += (string)Application.Current.FindResource("ZALROVIK_CalibrationMsg11"); //測定できていない可能性があります。
-                        string leftBtnMsg = (string)Application.Current.FindResource("ZALROVIK_OK");  //閉じるボタンのタイトル
+                        message += (string)Application.Current.FindResource("CRDKS_CalibrationMsg11"); //測定できていない可能性があります。
+                        string leftBtnMsg = (string)Application.Current.FindResource("CRDKS_OK");  //閉じるボタンのタイトル
 
                         bool isWarning = false;
 
@@ -316,11 +316,11 @@ namespace LSMPAK.View
                 _commonSetting.CurrentLSMVM.LowCal.Value = null;
 
                 //メッセージを表示　*実行に失敗したら、測定できていない可能性がありますというメッセージ
-                string messageTitle = (string)Application.Current.FindResource("ZALROVIK_Confirmation");
-                string message = (string)Application.Current.FindResource("ZALROVIK_ErrorCalibration"); //計測に失敗しました。\r\n
+                string messageTitle = (string)Application.Current.FindResource("CRDKS_Confirmation");
+                string message = (string)Application.Current.FindResource("CRDKS_ErrorCalibration"); //計測に失敗しました。\r\n
                 message += "\r\n";
-                message += (string)Application.Current.FindResource("ZALROVIK_CalibrationMsg11"); //測定できていない可能性があります。
-                string leftBtnMsg = (string)Application.Current.FindResource("ZALROVIK_OK");  //閉じるボタンのタイトル
+                message += (string)Application.Current.FindResource("CRDKS_CalibrationMsg11"); //測定できていない可能性があります。
+                string leftBtnMsg = (string)Application.Current.FindResource("CRDKS_OK");  //閉じるボタンのタイトル
 
                 bool isWarning = false;
 

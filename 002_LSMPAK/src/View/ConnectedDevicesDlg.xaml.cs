@@ -154,9 +154,9 @@ namespace LSMPAK.View
                 }
                 else
                 {
-                    string messageTitle = (string)Application.Current.FindResource("ZALROVIK_InputPassword"); //パスワード入力
-                    string message = (string)Application.Current.FindResource("ZALROVIK_InputPasswordMsg1"); // パスワードが違います
-                    string leftBtnMsg = (string)Application.Current.FindResource("ZALROVIK_OK"); //MainWindowの[閉じるボタン]のタイトル
+                    string messageTitle = (string)Application.Current.FindResource("CRDKS_InputPassword"); //パスワード入力
+                    string message = (string)Application.Current.FindResource("CRDKS_InputPasswordMsg1"); // パスワードが違います
+                    string leftBtnMsg = (string)Application.Current.FindResource("CRDKS_OK"); //MainWindowの[閉じるボタン]のタイトル
                     bool isWarning = false;
                     Window w = new MessageDlgNoneIcon(
                         messageTitle,
