@@ -288,7 +288,6 @@ namespace LSMPAK.View
 
                     (itemUsb.DataContext as ViewModel).LSMItemNo.Value = ItemNo;
                     lsmName = String.Format("No{0}_{1}", ItemNo, lsmName);
-                    itemUsb.OnQueryGoHomeView += ListItemHomeMode_OnQueryGoHomeView;
                     itemUsb.Name = lsmName;
 
                     spListItems.Children.Add(itemUsb);
