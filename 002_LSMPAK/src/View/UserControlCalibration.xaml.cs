@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using LSMPAK.ViewModels;
@@ -286,6 +287,65 @@ namespace LSMPAK.View
                     _commonSetting.CurrentLSMVM.CurrentParametersetPresetOffset_Command.Execute();
                 }
             }
+        }
+
+        // Device preset / offset, on the pattern of UserControlPresetAndOffsetCalc: the set
+        // buttons edit the value in SetPresetDlg / SetOffsetDlg, the cancel buttons ask Yes/No.
+        private void SetPresetButton_Click(object sender, RoutedEventArgs e) =>
+            SendPresetOffset(() => new SetPresetDlg(), null, _commonSetting.CurrentLSMVM.PresetOn_Command_Execute, "CRDKS_PresetAndOffsetMsg4");
+        private void CancelPresetButton_Click(object sender, RoutedEventArgs e) =>
+            SendPresetOffset(null, "CRDKS_PresetAndOffsetMsg5", _commonSetting.CurrentLSMVM.PresetOff_Command_Execute, "CRDKS_PresetAndOffsetMsg6");
+        private void SetOffsetButton_Click(object sender, RoutedEventArgs e) =>
+            SendPresetOffset(() => new SetOffsetDlg(), null, _commonSetting.CurrentLSMVM.OffsetOn_Command_Execute, "CRDKS_PresetAndOffsetMsg7");
+        private void CancelOffsetButton_Click(object sender, RoutedEventArgs e) =>
+            SendPresetOffset(null, "CRDKS_PresetAndOffsetMsg8", _commonSetting.CurrentLSMVM.OffsetOff_Command_Execute, "CRDKS_PresetAndOffsetMsg9");
+
+        /// <summary>
+        /// Asks for the password (security and lock on) until it matches or is cancelled, then for
+        /// the edit dialog's OK or a Yes; sends to the device behind the wait dialog, shows the
+        /// completion message and reads preset and offset back.
+        /// </summary>
+        private void SendPresetOffset(Func<Window> editDialog, string confirmKey, Func<Task> send, string doneKey)
+        {
+            string Text(string key) => (string)Application.Current.FindResource(key);
+            MainWindow mainwnd = Application.Current.MainWindow as MainWindow;
+            bool matched = false;
+            while (!matched)
+            {
+                if (_commonSetting.SecurityEnable.Value == enumSecurity.SecurityOn && _commonSetting.LockEnable.Value == enumLock.LockOn)
+                {
+                    var loginput = new InputPasswordDlg { Owner = mainwnd };
+                    if (loginput.ShowDialog() != true)
+                    {
+                        return;
+                    }
+                    matched = loginput.InputPassword.Equals(_commonSetting.RuntimeSecurity.Value);
+                }
+                else
+                {
+                    matched = true;
+                }
+                if (!matched)
+                {
+                    new MessageDlgNoneIcon(Text("CRDKS_InputPassword"), Text("CRDKS_InputPasswordMsg1"), Text("CRDKS_OK"), "", false) { Owner = mainwnd }.ShowDialog();
+                }
+            }
+
+            Window dlg = editDialog != null ? editDialog()
+                : new MessageDlgNoneIcon(Text("CRDKS_Confirmation"), Text(confirmKey), Text("CRDKS_YES"), Text("CRDKS_NO"), true);
+            dlg.Owner = mainwnd;
+            if (dlg.ShowDialog() != true)
+            {
+                return;
+            }
+            new MessageDlgWait("LSMPAK", Text("CRDKS_SearchLSMMsg2"))
+            {
+                WindowStartupLocation = WindowStartupLocation.CenterScreen,
+                FuncToAwait = send,
+                Owner = mainwnd
+            }.ShowDialog();
+            new MessageDlgNoneIcon(Text("CRDKS_Confirmation"), Text(doneKey), Text("CRDKS_OK"), "", false) { Owner = mainwnd }.ShowDialog();
+            _commonSetting.CurrentLSMVM.CurrentParametersetPresetOffset_Command.Execute();
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
