@@ -80,6 +80,23 @@ namespace LSMPAK
 
             // App.AppSettingsで読み込んだ設定をビューモデルにセットする
             LoadCommonSettings();
+
+            // ヘルプ：Tag にヘルプキーを持つコントロール（メニューバー、詳細タブ、設定・校正・光量のダイアログ）を指すと
+            // そのガイダンスを表示する
+            EventManager.RegisterClassHandler(typeof(FrameworkElement), MouseEnterEvent, new System.Windows.Input.MouseEventHandler(HelpItem_MouseEnter));
+        }
+
+        /// <summary>
+        /// ヘルプ表示中に指したコントロールの Tag が helplink CSV のキーなら、それをヘルプ項目にする
+        /// </summary>
+        private void HelpItem_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+            string key = ((FrameworkElement)sender).Tag as string;
+            if (_commonSetting.HelpButtonVisible && key != null
+                && _commonSetting.HelpGuidanceDictionary != null && _commonSetting.HelpGuidanceDictionary.ContainsKey(key))
+            {
+                _commonSetting.HelpGuidanceItem = key;
+            }
         }
 
         /// <summary>

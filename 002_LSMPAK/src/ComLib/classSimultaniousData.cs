@@ -59,17 +59,27 @@ namespace ComLib
 				return false;
 			}
 
-			// まだ値の無い LSM の FIFO から1件取り出す
+			long Now_ms = LSMPAK.GlobalStopWatch.Instance.ElapsedMilliseconds;
+			// IdleInterval_ms より古い値は今の周期のものではないので、他の LSM の値と組にせず捨てる
+			foreach (LSMclass LSM in Pending.Keys.Where(x => Now_ms - Pending[x].TimeStamp_ms > IdleInterval_ms).ToList())
+			{
+				Pending.Remove(LSM);
+			}
+
+			// まだ値の無い LSM の FIFO から1件取り出す（古い値は読み飛ばす）
 			foreach (LSMclass LSM in LSMs.Where(x => !Pending.ContainsKey(x)))
 			{
 				classPairData PairData = LSM.TheLSMModel.LSMMeasurementModel.GetMeasurement();
+				while (!PairData.IsIdle && Now_ms - PairData.TimeStamp_ms > IdleInterval_ms)
+				{
+					PairData = LSM.TheLSMModel.LSMMeasurementModel.GetMeasurement();
+				}
 				if (!PairData.IsIdle)
 				{
 					Pending[LSM] = PairData;
 				}
 			}
 
-			long Now_ms = LSMPAK.GlobalStopWatch.Instance.ElapsedMilliseconds;
 			if (LSMs.All(x => Pending.ContainsKey(x)))
 			{
 				// 全 LSM の測定値が揃った

@@ -355,5 +355,10 @@ namespace LSMPAK.View
             _commonSetting.CurrentLSMVM.CurrentParametersetCalib_Command.Execute();
             _commonSetting.CurrentLSMVM.CurrentParametersetPresetOffset_Command.Execute();
         }
+
+        /// <summary>
+        /// 計算対象（メイン/サブ）を切り替えたら、その項目の校正とプリセット・オフセットを読み直す
+        /// </summary>
+        private void TargetItem_Click(object sender, RoutedEventArgs e) => UserControl_Loaded(sender, e);
     }
 }

@@ -78,7 +78,7 @@ namespace LSMPAK.View
             annolineAdded = false;
             // Rendering fires on every redraw. The first one adds the limit lines and later ones
             // only move them by index, so UpdateTolLine relies on the order AddTolLine used: 0
-            // lower and 1 upper for the two tolerance methods, 0 to 5 for L1 to L6.
+            // lower and 1 upper for LowerUpperLimit and NominalTolerance, 0 to 5 for L1 to L6.
             flexChart.Rendering += (s, e) =>
             {
                 if (!annolineAdded)
@@ -86,7 +86,7 @@ namespace LSMPAK.View
                     // 余裕線用アノテーション追加
                     var brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0070C0"));
 
-                    if(_commonSetting.Calculation.JudgeMethod.Value == ComLib.enumJudgeMethod.NominalTolerance)
+                    if(_commonSetting.Calculation.JudgeMethod.Value == ComLib.enumJudgeMethod.LowerUpperLimit) // 上下限値
                     {
                         AddTolLine(_commonSetting.Calculation.JudgeMethodLowerLimit.Value, 0, brush, (string)Application.Current.FindResource("CRDKS_Lowerlimit"));
                         AddTolLine(_commonSetting.Calculation.JudgeMethodUpperLimit.Value, 0, brush, (string)Application.Current.FindResource("CRDKS_Upperlimit"));
@@ -128,7 +128,7 @@ namespace LSMPAK.View
                 }
                 else
                 {
-                    if (_commonSetting.Calculation.JudgeMethod.Value == ComLib.enumJudgeMethod.NominalTolerance)
+                    if (_commonSetting.Calculation.JudgeMethod.Value == ComLib.enumJudgeMethod.LowerUpperLimit) // 上下限値
                     {
                         UpdateTolLine(0, _commonSetting.Calculation.JudgeMethodLowerLimit.Value);
                         UpdateTolLine(1, _commonSetting.Calculation.JudgeMethodUpperLimit.Value);
