@@ -61,7 +61,8 @@ namespace ComLib
 
 			long Now_ms = LSMPAK.GlobalStopWatch.Instance.ElapsedMilliseconds;
 			// IdleInterval_ms より古い値は今の周期のものではないので、他の LSM の値と組にせず捨てる
-			foreach (LSMclass LSM in Pending.Keys.Where(x => Now_ms - Pending[x].TimeStamp_ms > IdleInterval_ms).ToList())
+			bool IsOld(classPairData Data) => Now_ms - Data.TimeStamp_ms > IdleInterval_ms;
+			foreach (LSMclass LSM in Pending.Keys.Where(x => IsOld(Pending[x])).ToList())
 			{
 				Pending.Remove(LSM);
 			}
@@ -70,7 +71,7 @@ namespace ComLib
 			foreach (LSMclass LSM in LSMs.Where(x => !Pending.ContainsKey(x)))
 			{
 				classPairData PairData = LSM.TheLSMModel.LSMMeasurementModel.GetMeasurement();
-				while (!PairData.IsIdle && Now_ms - PairData.TimeStamp_ms > IdleInterval_ms)
+				while (!PairData.IsIdle && IsOld(PairData))
 				{
 					PairData = LSM.TheLSMModel.LSMMeasurementModel.GetMeasurement();
 				}
