@@ -31,6 +31,7 @@ namespace LSMPAK.View
             int style = GetWindowLong(hwnd, GWL_STYLE);
             style &= ~(WS_SYSMENU);
             SetWindowLong(hwnd, GWL_STYLE, style);
+            HwndSource.FromHwnd(hwnd).AddHook(WndProc);
         }
 
         private static IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)

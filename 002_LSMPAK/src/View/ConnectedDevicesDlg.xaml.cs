@@ -41,6 +41,7 @@ namespace LSMPAK.View
 
             style &= ~WS_SYSMENU;
             SetWindowLong(helper.Handle, GWL_STYLE, style);
+            HwndSource.FromHwnd(helper.Handle).AddHook(WndProc);
 
         }
 

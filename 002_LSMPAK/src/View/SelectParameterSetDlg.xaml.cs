@@ -40,6 +40,7 @@ namespace LSMPAK.View
             iStyle &= ~(WS_SYSMENU);
 
             SetWindowLong(hWnd, GWL_STYLE, iStyle);
+            HwndSource.FromHwnd(hWnd).AddHook(WndProc);
         }
 
         static IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
