@@ -156,12 +156,16 @@ namespace LSMPAK
                 serializer.Serialize(sw, App.AppSettings);
             }
 
-            string title = (string)App.Current.FindResource("CRDKS_Error");
-            string message = (string)App.Current.FindResource("CRDKS_ErrorSystem");
-            string buttonname = (string)App.Current.FindResource("CRDKS_ExitButton");
-            bool canceldisp = false;
-            MessageDlgError msgdlg = new MessageDlgError(title, message, buttonname, "", canceldisp);
-            msgdlg.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            MessageDlgError msgdlg = null;
+            App.Current.Dispatcher.Invoke(() =>
+            {
+                string title = (string)App.Current.FindResource("CRDKS_Error");
+                string message = (string)App.Current.FindResource("CRDKS_ErrorSystem");
+                string buttonname = (string)App.Current.FindResource("CRDKS_ExitButton");
+                bool canceldisp = false;
+                msgdlg = new MessageDlgError(title, message, buttonname, "", canceldisp);
+                msgdlg.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            });
 
             StringBuilder sb = new StringBuilder();
             // The file is opened in append mode, so reports from earlier crashes are kept, each
@@ -192,7 +196,7 @@ namespace LSMPAK
                     sw.WriteLine("################");
                     sw.WriteLine(sb.ToString());
 
-                    _ = msgdlg.ShowDialog();
+                    _ = App.Current.Dispatcher.Invoke(() => msgdlg.ShowDialog());
                     // This exits from inside the using block, so this path never reaches the
                     // dialog and the exit below.
                     Environment.Exit(0);
@@ -200,7 +204,7 @@ namespace LSMPAK
             }
 
             // Reached only when ExceptionObject is an Exception.
-            _ = msgdlg.ShowDialog();
+            _ = App.Current.Dispatcher.Invoke(() => msgdlg.ShowDialog());
 
             Environment.Exit(0);
         }
