@@ -535,8 +535,8 @@ namespace ComLib
 											+ String.Format("thePort.BytesToRead returned {0} After Read.\r\n",ReadResult)
 											+ String.Format("SerialPort_Read_Time = {0} us \r\n",SerialPort_Read_Time)
 											+ String.Format("NumberOfBytesRead = {0}\r\n",NumberOfBytesRead)
-											+ "Bytes[] " + BitConverter.ToString(Bytes, offset, bytesToRead+1) + "\r\n"
-											+ "Bytes[] " + Encoding.ASCII.GetString(Bytes, offset, bytesToRead+1) 
+											+ "Bytes[] " + BitConverter.ToString(Bytes, offset, LastIndex-offset+1) + "\r\n"
+											+ "Bytes[] " + Encoding.ASCII.GetString(Bytes, offset, LastIndex-offset+1) 
 											+ "\r\nNot Throw Exception, Return Empty Data"
 										   );
 
@@ -554,8 +554,8 @@ namespace ComLib
 											+ String.Format("thePort.BytesToRead returned {0} After Read.\r\n",ReadResult)
 											+ String.Format("SerialPort_Read_Time = {0} us \r\n",SerialPort_Read_Time)
 											+ String.Format("NumberOfBytesRead = {0}\r\n",NumberOfBytesRead)
-											+ "Bytes[] " + BitConverter.ToString(Bytes, offset, bytesToRead+1) + "\r\n"
-											+ "Bytes[] " + Encoding.ASCII.GetString(Bytes, offset, bytesToRead+1)  + "\r\n"
+											+ "Bytes[] " + BitConverter.ToString(Bytes, offset, LastIndex-offset+1) + "\r\n"
+											+ "Bytes[] " + Encoding.ASCII.GetString(Bytes, offset, LastIndex-offset+1)  + "\r\n"
 											);
 
 
@@ -619,8 +619,8 @@ namespace ComLib
                                                + String.Format("thePort.BytesToRead returned {0} After Read.\r\n",ReadResult)
 											   + String.Format("SerialPort_Read_Time = {0} us \r\n",SerialPort_Read_Time)
                                                + String.Format("NumberOfBytesRead = {0}\r\n",NumberOfBytesRead)
-                                               + "Bytes[] " + BitConverter.ToString(Bytes, offset, bytesToRead+1) + "\r\n"
-                                               + "Bytes[] " + Encoding.ASCII.GetString(Bytes, offset, bytesToRead+1) 
+                                               + "Bytes[] " + BitConverter.ToString(Bytes, offset, LastIndex-offset+1) + "\r\n"
+                                               + "Bytes[] " + Encoding.ASCII.GetString(Bytes, offset, LastIndex-offset+1) 
                                                + "\r\nRethrow Exception"
                         );
 				
