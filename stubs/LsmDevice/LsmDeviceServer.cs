@@ -114,10 +114,16 @@ namespace LsmDevice
             }
         }
 
+        /// <summary>Closes every open session, as a controller that is switched off does.</summary>
+        public void DropConnections()
+        {
+            lock (clients) foreach (TcpClient c in clients) c.Close();
+        }
+
         public void Dispose()
         {
             listener.Stop();
-            lock (clients) foreach (TcpClient c in clients) c.Close();
+            DropConnections();
             Device.Dispose();
         }
 

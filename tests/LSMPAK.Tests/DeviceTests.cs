@@ -233,6 +233,16 @@ namespace LSMPAK.Tests
             Assert.Equal(0, c.SDEBUG_LED(Commander.enumLEDs.Power, -2));
         }
 
+        [Fact]
+        public async Task AConnectionTheDeviceDropsYieldsNoBytes()
+        {
+            Commander c = await device.Connect();
+            BasePort port = c.thePortBuffer.thePort;
+            device.Server.DropConnections();
+            Assert.False(port.SleepUntilReceivedEvent());
+            Assert.Equal(0, port.GetExistingBytes(new byte[8], 0, 8));
+        }
+
         // issue 11
         [Fact]
         public async Task AutomaticLightAdjustmentCommandsAreAccepted()

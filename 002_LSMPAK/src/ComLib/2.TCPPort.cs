@@ -217,8 +217,10 @@ namespace ComLib
 
 			if (DataIsReceived)
 			{
-				m_NetworkStream.EndRead(asyncResult);
-				m_PeekByte = Buffer[0];					
+				if (m_NetworkStream.EndRead(asyncResult) > 0)
+					m_PeekByte = Buffer[0];
+				else
+					DataIsReceived = false;
 			}
 			else
 			{
