@@ -64,7 +64,7 @@ namespace ComLib
                     // The serial number is padded to four digits and the set number to two, so 12
                     // and 3 give "0012, P03, ".
                     sb.Append(string.Format("{0:0000}, ", SerNo) + string.Format("P{0:00}, ", ParameterSets[j].ParameterSetNumber));
-                    sb.Append(ParameterSets[0].Results[i].CSVFields());
+                    sb.Append(ParameterSets[j].Results[i].CSVFields());
                     sb.AppendLine();
                 }
                 // Advances once per result index, not once per line.
