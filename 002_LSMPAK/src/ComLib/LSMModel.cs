@@ -1511,8 +1511,13 @@ namespace ComLib
         {
             // Each tick stops the timer, refreshes and starts it again, so a slow controller read
             // never lets ticks queue up behind each other at the 300 ms interval.
-            ParallelChart_Timer.Tick += (sendor, e) => { ParallelChart_Timer.Stop(); ParallelChart_Refresh(); ParallelChart_Timer.Start(); };
+            ParallelChart_Timer.Tick -= ParallelChart_Timer_Tick;
+            ParallelChart_Timer.Tick += ParallelChart_Timer_Tick;
             ParallelChart_Timer.Start();
+        }
+        private void ParallelChart_Timer_Tick(object sendor, EventArgs e)
+        {
+            ParallelChart_Timer.Stop(); ParallelChart_Refresh(); ParallelChart_Timer.Start();
         }
         public void ParallelChart_RealtimeUpdate_Stop()
         {
@@ -1993,9 +1998,14 @@ namespace ComLib
             // Same stop, refresh, restart pattern as the parallel chart. The constants flag is
             // reset on every start so the limits and scale are read again for the sensor now
             // attached.
-            UpDownChart_Timer.Tick += (sendor, e) => { UpDownChart_Timer.Stop(); UpDownChart_Refresh(); UpDownChart_Timer.Start(); };
+            UpDownChart_Timer.Tick -= UpDownChart_Timer_Tick;
+            UpDownChart_Timer.Tick += UpDownChart_Timer_Tick;
             UpDownChart_ConstantsAreInitialized = false;
             UpDownChart_Timer.Start();
+        }
+        private void UpDownChart_Timer_Tick(object sendor, EventArgs e)
+        {
+            UpDownChart_Timer.Stop(); UpDownChart_Refresh(); UpDownChart_Timer.Start();
         }
         public void UpDownChart_RealtimeUpdate_Stop()
         {
