@@ -316,7 +316,17 @@ namespace LSMPAK
             // LanguageCulture must be set before SetLanguage, because the help loading reads the
             // culture from the view model, not from its argument.
             _commonSetting.LanguageCulture.Value = cultureCode;
-            this.SetLanguage(cultureCode);
+            try
+            {
+                this.SetLanguage(cultureCode);
+            }
+            catch (Exception)
+            {
+                // A culture with no folder under Culture, e.g. "de-DE", falls back to en-US.
+                cultureCode = "en-US";
+                _commonSetting.LanguageCulture.Value = cultureCode;
+                this.SetLanguage(cultureCode);
+            }
 
             // 通信方式
             _commonSetting.ConnectionMethod.Value = App.AppSettings.ConnectionMethod;
