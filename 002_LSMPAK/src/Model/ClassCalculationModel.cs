@@ -1812,6 +1812,9 @@ namespace LSMPAK.Model
             }
             CalibrationTimeout = true;
             CalPreOffProcessor.ClearCalibration();
+            IsWaitingCalibrationP1 = false;
+            IsCalibrating = false;
+            SetLSMsStatisticsSwitch(true);
         } // classCalculationModel.Send_P1CAL_ClearAndHighCAL
         public async Task Send_P2CAL_Step1_ClearAndHighCAL()
         {
@@ -1831,6 +1834,9 @@ namespace LSMPAK.Model
             }
             CalibrationTimeout = true;
             CalPreOffProcessor.ClearCalibration();
+            IsWaitingCalibrationHigh = false;
+            IsCalibrating = false;
+            SetLSMsStatisticsSwitch(true);
         } // classCalculationModel.Send_P2CAL_Step1_ClearAndHighCAL
         public async Task Send_P2CAL_Step2_LowCAL()
         {
@@ -1850,6 +1856,9 @@ namespace LSMPAK.Model
             }
             CalibrationTimeout = true;
             CalPreOffProcessor.ClearCalibration();
+            IsWaitingCalibrationLow = false;
+            IsCalibrating = false;
+            SetLSMsStatisticsSwitch(true);
         } // classCalculationModel.Send_P2CAL_Step2_LowCAL
 
         private void UpdateCalibrationAndPresetAndOffsetPropertiesForDisplay()
@@ -1923,9 +1932,12 @@ namespace LSMPAK.Model
                     return;
                 }
             }
-            // On timeout the preset is cleared. IsPresetting and the disabled statistics switch
-            // stay as they are until the next non-idle value reaches Calculate.
+            // On timeout the preset is cleared, and the wait flag, IsPresetting and the
+            // statistics switch are reset.
             CalPreOffProcessor.ClearPreset();
+            IsWaitingPreset = false;
+            IsPresetting = false;
+            SetLSMsStatisticsSwitch(true);
             PresetTimeout = true;
         } // classCalculationModel.Send_PresetOn
         private void UpdatePresetAndOffsetPropertiesForDisplay()
