@@ -246,8 +246,9 @@ namespace LSMPAK.View
         {
             int currentIndex = _uriListSetting.FindIndex(p => p == _naviSetting.CurrentSource) + 1;
 
-            // With forward history this only moves forward, and the measurement is not run again.
-            if (_naviSetting.CanGoForward)
+            // Off the high-measurement page, forward history only moves forward. On that page the
+            // measurement always runs, so it uses the values currently entered.
+            if (_naviSetting.CanGoForward && currentIndex != 2)
             {
                 _naviSetting.GoForward();
             }
