@@ -267,7 +267,7 @@ namespace LSMPAK.View
                         // disconnected device still counts toward a duplicate but gets no flag.
                         if (LSMsManager.GetInstance().LSMsList[ListLSMcnt].TheLSMModel.NetIFisConnected == true)
                         {
-                            if (LSMsManager.GetInstance().LSMsList[ListLSMcnt].TheLSMModel.IPAddress.ToString() == IPAddressDuplicateValueList[ConnectLSMcnt].ToString())
+                            if (LSMsManager.GetInstance().LSMsList[ListLSMcnt].TheLSMModel.IPAddress?.ToString() == IPAddressDuplicateValueList[ConnectLSMcnt].ToString())
                             {
                                 LSMsManager.GetInstance().LSMsList[ListLSMcnt].TheLSMModel.IPAddressSettingNG = true;
                             }
