@@ -42,6 +42,10 @@ namespace LSMPAK.View
 		{
 			// Turns the selected row back into a set number; e.g. while editing set 1, row 1 means
 			// set 2.
+			if (cbParameterSetList.SelectedIndex < 0)
+			{
+				return;
+			}
 			int selectedNo = ListOfParametersetItems[cbParameterSetList.SelectedIndex];
 			_commonSetting.CurrentLSMVM.CopyParameterset_Command.Execute(selectedNo);
 
