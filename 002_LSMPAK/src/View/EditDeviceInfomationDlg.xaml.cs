@@ -222,7 +222,7 @@ namespace LSMPAK.View
                 _commonSetting.HelpGuidanceItem = "";
                 _commonSetting.HelpGuidanceMessage = "";
                 this.Cursor = null;
-                DialogResult = true;
+                if (this.IsVisible) DialogResult = true;
             }
         }
 
