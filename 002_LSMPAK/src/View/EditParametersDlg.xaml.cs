@@ -299,6 +299,29 @@ namespace LSMPAK.View {
             _commonSetting.CurrentLSMVM.EditParameterSet.Value.EndEdgeValid = true;
             _commonSetting.CurrentLSMVM.EditParameterSet.Value.EdgeValueRelationValid = true;
             _commonSetting.CurrentLSMVM.EditParameterSet.Value.NumberOfSamplesValid = true;
+
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.JudgeMethodLowerLimitValid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.JudgeMethodUpperLimitValid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.JudgeMethodLimitRelationValid = true;
+
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL1Valid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL2Valid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL3Valid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL4Valid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL5Valid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL6Valid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL1andL2RelationValid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL2andL3RelationValid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL3andL4RelationValid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL4andL5RelationValid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.MultilimitsStageLimitL5andL6RelationValid = true;
+
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.NominalToleranceNominalValid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.NominalToleranceLowerLimitValid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.NominalToleranceUpperLimitValid = true;
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.NominalToleranceLimitRelationValid = true;
+
+            _commonSetting.CurrentLSMVM.EditParameterSet.Value.AnalogOutputReferenceValid = true;
         }
 
         /// <summary>
