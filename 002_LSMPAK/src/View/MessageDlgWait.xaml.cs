@@ -56,8 +56,19 @@ namespace LSMPAK.View
         {
             Stopwatch stopwatch = Stopwatch.StartNew();
 
-            if (FuncToAwait != null)   
-                await FuncToAwait?.Invoke();
+            try
+            {
+                if (FuncToAwait != null)   
+                    await FuncToAwait?.Invoke();
+            }
+            catch (Exception)
+            {
+                // The dialog closes first, so the exception reaches the application's handlers
+                // without leaving the window stuck open.
+                ClosingAllowed = true;
+                Close();
+                throw;
+            }
 
             int realElapsedMilliseconds = (int)stopwatch.ElapsedMilliseconds;
 
