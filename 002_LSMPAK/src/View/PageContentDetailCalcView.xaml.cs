@@ -238,7 +238,7 @@ namespace LSMPAK.View
 			// Load完了
             // ListItemをリロードする
             System.Windows.Style itemBorderStyle = (Style)spDetailCalcBorder.TryFindResource("LsmDetailScrollVerticalBorder");
-            // Both calls add new controls to the grid (see UpdateDetailDeviceItemList).
+            // Both calls replace the controls in the grid (see UpdateDetailDeviceItemList).
             this.UpdateDetailDeviceItemList();
             this.UpdateDetailSettingInfo();
 
@@ -410,11 +410,16 @@ namespace LSMPAK.View
 
         /// <summary>
         /// Adds the calculation list item to row 0, bound to the shared Calculation settings.
-        /// Children are only added here, never removed, so each call places another control over
-        /// the previous one in the same row.
+        /// The earlier list item is removed first, so only one stays in the row.
         /// </summary>
         private void UpdateDetailDeviceItemList()
         {
+            for (int i = this.gridDetailCalc.Children.Count - 1; i >= 0; i--)
+            {
+                if (this.gridDetailCalc.Children[i] is LSMPAK.Component.List.ListItemDetailModeCalc)
+                    this.gridDetailCalc.Children.RemoveAt(i);
+            }
+
             Style itemBorderStyle = (Style)this.TryFindResource("LsmDetailListItem");
 
             LSMPAK.Component.List.ListItemDetailModeCalc listItemDetailModeCalc = new LSMPAK.Component.List.ListItemDetailModeCalc();
@@ -436,10 +441,21 @@ namespace LSMPAK.View
 		
         /// <summary>
         /// Adds the tab to row 1 and routes its edit and load requests to this page's handlers.
-        /// Each call creates a new tab with its own subscriptions.
+        /// Each call replaces the earlier tab and its subscriptions with a new tab.
         /// </summary>
         private void UpdateDetailSettingInfo()
         {
+            for (int i = this.gridDetailCalc.Children.Count - 1; i >= 0; i--)
+            {
+                UserControlDetailCalcTab oldTab = this.gridDetailCalc.Children[i] as UserControlDetailCalcTab;
+                if (oldTab != null)
+                {
+                    oldTab.OnQueryEditCalcSetting -= QueryEditCalcSetting;
+                    oldTab.OnQueryLoadCalcSetting -= QueryLoadCalcSetting;
+                    this.gridDetailCalc.Children.RemoveAt(i);
+                }
+            }
+
             UserControlDetailCalcTab userControlDetailCalcTab = new UserControlDetailCalcTab();
             userControlDetailCalcTab.OnQueryEditCalcSetting += QueryEditCalcSetting;
             userControlDetailCalcTab.OnQueryLoadCalcSetting += QueryLoadCalcSetting;
