@@ -399,7 +399,7 @@ namespace LSMPAK.View
                         {
                             // On cancel, the last saved setup is reloaded: from the user-picked
                             // file if one is recorded, otherwise from the fixed path.
-                            if (_commonSetting.UseCaluculation.Value)
+                            if (App.AppSettings.UseCaluculation)
                             {
                                 var filename = "";
                                 if (_commonSetting.CalcSettingFilename.Value == "")
