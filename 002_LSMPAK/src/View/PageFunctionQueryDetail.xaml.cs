@@ -332,6 +332,15 @@ namespace LSMPAK.View
         {
             Style itemListStyle = (Style)this.TryFindResource("LsmDetailListItem") as Style;
 
+            foreach (var oldItem in gridDetailDevice.Children.OfType<ListItemDetailModeDeviceEthernet>().ToList())
+            {
+                gridDetailDevice.Children.Remove(oldItem);
+            }
+            foreach (var oldItem in gridDetailDevice.Children.OfType<ListItemDetailModeDevice>().ToList())
+            {
+                gridDetailDevice.Children.Remove(oldItem);
+            }
+
             // The Ethernet list item is used only when the network interface is reported as
             // installed.
             if (_commonSetting.CurrentLSMVM.NetIFisInstallled.Value == true)
@@ -370,6 +379,14 @@ namespace LSMPAK.View
 
         private void UpdateDetailSettingInfo()
         {
+            foreach (var oldTab in gridDetailDevice.Children.OfType<UserControlDetailDeviceTab>().ToList())
+            {
+                oldTab.OnQueryEditDeviceSetting -= QueryEditDeviceSetting_OnButtonClick;
+                oldTab.OnQueryInitializeSetting -= QueryInitializeSetting_OnButtonClick;
+                oldTab.OnQueryLoadMeasurementSetting -= QueryLoadMeasurementSetting_OnButtonClick;
+                gridDetailDevice.Children.Remove(oldTab);
+            }
+
             UserControlDetailDeviceTab detailDeviceTab = new UserControlDetailDeviceTab();
             detailDeviceTab.DataContext = this.DataContext;
             // The tab raises these events and this page handles them, so editing, resetting and
