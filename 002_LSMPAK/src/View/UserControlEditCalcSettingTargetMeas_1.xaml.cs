@@ -59,6 +59,14 @@ namespace LSMPAK.View
             checkBoxStyle = (ControlTemplate)this.TryFindResource("CaCheckboxButton");
 
             //CheckBox
+            if (this.chkBoxButtons != null)
+            {
+                foreach (CheckBox oldChk in this.chkBoxButtons)
+                {
+                    oldChk.Click -= ChkBoxButtons_Click;
+                    this.wpanelCalcItem1.Children.Remove(oldChk);
+                }
+            }
             this.chkBoxButtons = new CheckBox[chkBoxNumber];
             for (int i = 0; i < chkBoxNumber; i++)
             {
