@@ -112,7 +112,7 @@ namespace LSMPAK.View
 
                                 this._commonSetting.CurrentLSMVM.EditParameterSet.Value.StartEdgeValid = false;
                             }
-                        } else {
+                        } else if (this.tbStartEdge.Text != "") {
 
                             this._commonSetting.CurrentLSMVM.EditParameterSet.Value.StartEdgeValid = false;                            
                         }
@@ -168,7 +168,7 @@ namespace LSMPAK.View
 
                                 this._commonSetting.CurrentLSMVM.EditParameterSet.Value.EndEdgeValid = false;
                             }
-                        } else {
+                        } else if (this.tbEndEdge.Text != "") {
 
                             this._commonSetting.CurrentLSMVM.EditParameterSet.Value.EndEdgeValid = false;                            
                         }
