@@ -673,8 +673,6 @@ namespace LSMPAK.View
                     _commonSetting.CurrentLSMVM.EditParameterSet.Value.AbnormalValueEliminationLimitRelationValid = true;
                     break;
                 case "tbAbnorCount":        // 異常値除去-【回数】：フォーカスを得たとき
-                    _commonSetting.CurrentLSMVM.EditParameterSet.Value.AbnormalValueEliminationLowerLimitValid = true;
-                    _commonSetting.CurrentLSMVM.EditParameterSet.Value.AbnormalValueEliminationLimitRelationValid = true;
                     _commonSetting.CurrentLSMVM.EditParameterSet.Value.AbnormalValueEliminationCountValid = true;
                     break;
                 case "tbAutoDetectionNum":  // 自動検知-【処理】回数：フォーカスを得たとき
