@@ -109,8 +109,16 @@ namespace LSMPAK.View
                 decimal? LowerTolerance = null;
                 decimal? UpperTolerance = null;
 
+                // A judge method or TwoItems change alters the line count, so the lines are added again.
+                int tolLinesPerSeries = _commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.MultiLimit ? 6 : 2;
+                if (annolineAdded && annotationLayer.Annotations.Count != tolLinesPerSeries * (_commonSetting.CurrentLSMVM.TwoItems.Value ? 2 : 1))
+                {
+                    annolineAdded = false;
+                }
+
                 if (!annolineAdded)
                 {
+                    annotationLayer.Annotations.Clear();
                     //１系列目
                     //公差線を追加
                     Brush Mainbrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0070C0"));
