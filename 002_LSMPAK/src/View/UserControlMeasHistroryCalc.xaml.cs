@@ -25,6 +25,7 @@ namespace LSMPAK.View
         // 余裕線用アノテーションレイヤー
         private AnnotationLayer annotationLayer = null;
         private bool annolineAdded = false;
+        private ComLib.enumJudgeMethod? addedJudgeMethod = null;
 
         // 測定値履歴（直近１００個以内）Ａレーン、Ｂレーン
         public ObservableCollection<classOnceData> ReplicaOC;
@@ -81,8 +82,14 @@ namespace LSMPAK.View
             // lower and 1 upper for LowerUpperLimit and NominalTolerance, 0 to 5 for L1 to L6.
             flexChart.Rendering += (s, e) =>
             {
+                if (annolineAdded && addedJudgeMethod != _commonSetting.Calculation.JudgeMethod.Value)
+                {
+                    annotationLayer.Annotations.Clear();
+                    annolineAdded = false;
+                }
                 if (!annolineAdded)
                 {
+                    addedJudgeMethod = _commonSetting.Calculation.JudgeMethod.Value;
                     // 余裕線用アノテーション追加
                     var brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0070C0"));
 
@@ -123,7 +130,7 @@ namespace LSMPAK.View
                         AddTolLine(_commonSetting.Calculation.MultilimitsStageLimitL6.Value , 0, brush, "L6");
                     }
                     // Set whatever the judge method is, so from here on only the update branch
-                    // runs until clearing the history resets the flag.
+                    // runs until clearing the history or a judge method change resets the flag.
                     annolineAdded = true;
                 }
                 else
@@ -190,6 +197,7 @@ namespace LSMPAK.View
             if ((bool)result)
             {
                 _commonSetting.Calculation.ClearMeasurementHistory_Command.Execute();
+                annotationLayer.Annotations.Clear();
                 // Makes the next Rendering add limit lines again.
                 annolineAdded = false;
             }
