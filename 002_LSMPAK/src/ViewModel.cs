@@ -2222,6 +2222,14 @@ namespace LSMPAK
 			{
 				TheLSMModel.GetProperties();
 			}
+			// The restore points start from the values just read from the device.
+			this.TransparentWorkPrev = this.TransparentWork.Value;
+			this.UltraFinePrev = this.UltraFine.Value;
+			this.SpecificationMethodPrev = this.SpecificationMethod.Value;
+			this.TwoItemsPrev = this.TwoItems.Value;
+			this.DetectionMethodPrev = this.DetectionMethod.Value;
+			this.AbnormalValueEliminationPrev = this.AbnormalValueElimination.Value;
+			this.JudgeMethodPrev = this.JudgeMethod.Value;
 		}
 
 		public void UpdateNonvolatileMemory()
