@@ -1454,9 +1454,9 @@ namespace LSMPAK.ViewModels
         /// <returns>Whether merge status is valid.</returns>
         public bool IsMatchNumberValue(string sourcetext)
         {
-            // The pattern has no anchors, so any text that contains a digit somewhere matches. For
-            // example, "a1" counts as valid. Only text with no digit at all reaches the dialog.
-            bool retValue = Regex.IsMatch(sourcetext, @"[+-]?([0-9]*[,\.][0-9]+|[0-9]+([,\.][0-9]*)?)");
+            // The pattern is anchored, so the whole text must be a number. For example, "a1" does
+            // not match and reaches the dialog.
+            bool retValue = Regex.IsMatch(sourcetext, @"^[+-]?([0-9]*[,\.][0-9]+|[0-9]+([,\.][0-9]*)?)$");
 
             if (!retValue)
             {
