@@ -208,13 +208,13 @@ namespace LSMPAK.View
         }
 
         /// <summary>
-        /// pos 2 means the current page is the high-CAL page. If a forward entry exists, the user
-        /// came back from the low-CAL page and high CAL is not run again.
+        /// pos 2 means the current page is the high-CAL page. There high CAL always runs, so it
+        /// uses the values currently entered; elsewhere a forward entry only moves forward.
         /// </summary>
         private async void ExecuteHighCALButton_Click(object sender, RoutedEventArgs e)
         {
             int pos = _uriListSetting.FindIndex(p => p == _naviSetting.CurrentSource) + 1;
-            if (_naviSetting.CanGoForward)
+            if (_naviSetting.CanGoForward && pos != 2)
             {
                 _naviSetting.GoForward();
             }
