@@ -23,6 +23,13 @@ namespace LSMPAK.Component.List
             int countUp = 0;
             int mod = 0;
             int col = 0;
+            // Loaded runs again when the control is shown again, so the earlier cells are removed;
+            // the formula in column 0 stays.
+            for ( int i = MeasItemGrid.Children.Count - 1; i >= 0; i-- )
+            {
+                if( MeasItemGrid.Children[ i ] is ItemEgridItem )
+                    MeasItemGrid.Children.RemoveAt( i );
+            }
             for ( int i = 0; i < tagNum; i++ )
             {
                 // Only selected items get a cell. Unselected ones do not advance countUp, so the
