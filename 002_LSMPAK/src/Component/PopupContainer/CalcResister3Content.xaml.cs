@@ -51,6 +51,8 @@ namespace LSMPAK.Component.PopupContainer
             var ctTextRowNoneBorder = (ControlTemplate)this.TryFindResource("CaMethodRowNoneBorder");
 
             //計算対象測定アイテム初期設定
+            // Loaded runs again when the page is shown again, so the earlier labels are removed.
+            spTargetCalcItem.Children.Clear();
             for (int i = 0; i < itemsCnt; i++)
             {
                 var item = _commonSetting.Calculation.TargetMeasurementItemsCurrent.Value[i];
