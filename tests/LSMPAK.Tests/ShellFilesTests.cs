@@ -24,7 +24,7 @@ namespace LSMPAK.Tests
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(dir.FullName, "LSMPAK.sln")))
                 dir = dir.Parent;
-            return Path.Combine(new[] { dir.FullName, "002_LSMPAK", "src" }.Concat(parts).ToArray());
+            return Path.Combine(new[] { dir.FullName, "LSMPAK" }.Concat(parts).ToArray());
         }
 
         static IEnumerable<string> Sources(string pattern) =>

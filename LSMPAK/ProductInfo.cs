@@ -8,7 +8,7 @@ namespace LSMPAK
         public static string Product { get { return "LSMPAK"; } }
 
         /// <summary>
-        /// 001_part/src/VersionInfo.cs のバージョン文字列
+        /// VersionInfo.cs のバージョン文字列
         /// </summary>
         public static string VersionString { get { return VersionInfo.Version; } }
     }
