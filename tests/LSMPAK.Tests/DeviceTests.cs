@@ -27,7 +27,6 @@ namespace LSMPAK.Tests
             Assert.True(Math.Abs(expected - actual) < 0.00001m, $"expected {expected}, got {actual}");
         }
 
-        // issue 3
         [Fact]
         public async Task SearchFindsTheDeviceUnderItsSerialAndGCFReadsItsIdentity()
         {
@@ -42,7 +41,6 @@ namespace LSMPAK.Tests
             Assert.Equal("SIM_1", c.GCOND_S_NAME());
         }
 
-        // issue 3
         [Fact]
         public async Task SettingReadsBackOnTheSelectedParameterSetOnly_AndSCOND_PRefusesOutOfRangeWithoutSending()
         {
@@ -65,7 +63,6 @@ namespace LSMPAK.Tests
             Assert.Equal(3, c.GCOND_P());
         }
 
-        // issue 3
         [Fact]
         public async Task MeasurementStartedWithPMEASComesBackThroughGRING_BWithItsJudgements()
         {
@@ -100,7 +97,6 @@ namespace LSMPAK.Tests
             Assert.False(c.GRING_B().ParameterSets[0].StatusHistory.HasFlag(enumLSMStatus.MEASURE));
         }
 
-        // issue 3
         [Fact]
         public async Task RefusedCommandYieldsItsFailureCode()
         {
@@ -118,7 +114,6 @@ namespace LSMPAK.Tests
             Assert.NotEqual(0, c.GFUNC((enumFunctions)12).ReturnCode);
         }
 
-        // issue 7
         [Fact]
         public async Task StatisticsAfterMeasurementsReadAsGSTAT_A()
         {
@@ -143,7 +138,6 @@ namespace LSMPAK.Tests
             Assert.Equal(0, c.GSTAT_A().NumberOfData);
         }
 
-        // issue 8
         [Fact]
         public async Task ParameterSetConditionsAndJudgementLimitsReadBack()
         {
@@ -181,7 +175,6 @@ namespace LSMPAK.Tests
             Assert.Null(c.GJDG_H());
         }
 
-        // issue 10
         [Fact]
         public async Task PresetAndOffsetOfAParameterSetReadBack()
         {
@@ -213,7 +206,6 @@ namespace LSMPAK.Tests
             Assert.Equal(-0.05m, c.GOST_V().OffsetValue);
         }
 
-        // issue 11
         [Fact]
         public async Task NetworkSettingsReadBackAndTheLEDCommandIsAccepted()
         {
@@ -243,7 +235,6 @@ namespace LSMPAK.Tests
             Assert.Equal(0, port.GetExistingBytes(new byte[8], 0, 8));
         }
 
-        // issue 11
         [Fact]
         public async Task AutomaticLightAdjustmentCommandsAreAccepted()
         {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace LSMPAK.Tests
 {
-    // issue 11: EditDeviceInfomationDlg.buttonSave_Click uses these helpers after its pattern checks. It refuses an
+    // EditDeviceInfomationDlg.buttonSave_Click uses these helpers after its pattern checks. It refuses an
     // address equal to its broadcast address, and a gateway whose network differs from the address's network
     // unless the gateway's network is 0.0.0.0 (no gateway).
     public class NetworkAddressTests
