@@ -916,7 +916,7 @@ namespace ComLib
         {
             if (Rebooting) { return; }
             // In two-item mode the set chosen by ParametersetMAINorSUB is selected temporarily,
-            // and the original selection is restored at line 901. Outside two-item mode the main
+            // and the original selection is restored at the end. Outside two-item mode the main
             // set is used.
             int save_P = TheCommander.GCOND_P();
             int ParameterSetNo = MainParameterSetNo;
@@ -1069,7 +1069,7 @@ namespace ComLib
                 }
                 if (save_P != ParameterSetNo) { TheCommander.SCOND_P(ParameterSetNo); }
             }
-            // The controller's result code is returned to the caller. int.MinValue at line 1016
+            // The controller's result code is returned to the caller. int.MinValue at the top
             // marks a call skipped because of a reboot.
             int retValue = TheCommander.PCAL_H(_HighCal);
             if (save_P != ParameterSetNo) { TheCommander.SCOND_P(save_P); }
@@ -2487,7 +2487,7 @@ namespace ComLib
             NetIFModelName = TheCommander.GIFBD_PD_NAME();
             NetIFisConnected = TheCommander.GIFBD_CONNECT();
             // Each of the twenty sets is read by selecting it on the controller first. Selection
-            // is then put back to the main set at line 2369, so later reads apply to it.
+            // is then put back to the main set after the loop, so later reads apply to it.
             for (int ii = 0; ii <= 19; ii++)
             {
                 TheCommander.SCOND_P(ii);
@@ -2656,7 +2656,7 @@ namespace ComLib
         private int Send_S_EDG_T()
         {
             if (Rebooting) { return 0; }
-            // Reading the mode at line 2460 assigns TransparentWork, UltraFine and related
+            // Reading the mode in Send_G_EDG_T assigns TransparentWork, UltraFine and related
             // properties. This guard keeps anything triggered by those assignments from writing a
             // code back while the read is in progress.
             if (IsIn_Send_G_EDG_T) { return 0; }
