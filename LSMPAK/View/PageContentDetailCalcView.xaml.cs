@@ -237,7 +237,6 @@ namespace LSMPAK.View
 
 			// Load完了
             // ListItemをリロードする
-            System.Windows.Style itemBorderStyle = (Style)spDetailCalcBorder.TryFindResource("LsmDetailScrollVerticalBorder");
             // Both calls replace the controls in the grid (see UpdateDetailDeviceItemList).
             this.UpdateDetailDeviceItemList();
             this.UpdateDetailSettingInfo();
@@ -382,7 +381,6 @@ namespace LSMPAK.View
 
 			// Load完了
             // ListItemをリロードする
-            System.Windows.Style itemBorderStyle = (Style)spDetailCalcBorder.TryFindResource("LsmDetailScrollVerticalBorder");
             this.UpdateDetailDeviceItemList();
             this.UpdateDetailSettingInfo();
 
@@ -400,7 +398,6 @@ namespace LSMPAK.View
   
 
             // ListItemをリロードする
-            System.Windows.Style itemBorderStyle = (Style)spDetailCalcBorder.TryFindResource("LsmDetailScrollVerticalBorder");
             this.UpdateDetailDeviceItemList();
             this.UpdateDetailSettingInfo();
 

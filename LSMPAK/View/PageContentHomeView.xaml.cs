@@ -142,8 +142,6 @@ namespace LSMPAK.View
                 _commonSetting.UseCaluculation.Value = false;
             }
 
-            var LsmListItemStyle = (Style)spListItems.TryFindResource("LsmListItem");
-
             // The full target list is rebuilt only while no calculation is set up; the
             // current-target list is always rebuilt. In each pair, Clear must run before Make.
             if (!_commonSetting.Calculation.Enabled.Value)

@@ -320,8 +320,6 @@ namespace LSMPAK.View
         
         private void DetailDeviceFrame_Loaded(object sender, RoutedEventArgs e)
         {
-            var borderStyle = (Style)spDetailDeviceBorder.TryFindResource("LsmDetailScrollVerticalBorder") as Style;
-
             UpdateDetailDeviceItemList();
             UpdateDetailSettingInfo();
 
@@ -330,7 +328,7 @@ namespace LSMPAK.View
 
         private void UpdateDetailDeviceItemList()
         {
-            Style itemListStyle = (Style)this.TryFindResource("LsmDetailListItem") as Style;
+            Style itemListStyle = (Style)this.TryFindResource("LsmDetailListItem");
 
             foreach (var oldItem in gridDetailDevice.Children.OfType<ListItemDetailModeDeviceEthernet>().ToList())
             {
