@@ -41,6 +41,8 @@ namespace LSMPAK.View
         /// 公差線が追加されたかどうか
         /// </summary>
         bool annolineAdded;
+        ComLib.enumJudgeMethod? addedJudgeMethod;
+        bool addedTwoItems;
 
         #endregion
 
@@ -109,9 +111,9 @@ namespace LSMPAK.View
                 decimal? LowerTolerance = null;
                 decimal? UpperTolerance = null;
 
-                // A judge method or TwoItems change alters the line count, so the lines are added again.
-                int tolLinesPerSeries = _commonSetting.CurrentLSMVM.JudgeMethod.Value == ComLib.enumJudgeMethod.MultiLimit ? 6 : 2;
-                if (annolineAdded && annotationLayer.Annotations.Count != tolLinesPerSeries * (_commonSetting.CurrentLSMVM.TwoItems.Value ? 2 : 1))
+                // A judge method or TwoItems change alters the lines and their labels, so they are added again.
+                if (annolineAdded && (addedJudgeMethod != _commonSetting.CurrentLSMVM.JudgeMethod.Value
+                                      || addedTwoItems != _commonSetting.CurrentLSMVM.TwoItems.Value))
                 {
                     annolineAdded = false;
                 }
@@ -119,6 +121,8 @@ namespace LSMPAK.View
                 if (!annolineAdded)
                 {
                     annotationLayer.Annotations.Clear();
+                    addedJudgeMethod = _commonSetting.CurrentLSMVM.JudgeMethod.Value;
+                    addedTwoItems = _commonSetting.CurrentLSMVM.TwoItems.Value;
                     //１系列目
                     //公差線を追加
                     Brush Mainbrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0070C0"));

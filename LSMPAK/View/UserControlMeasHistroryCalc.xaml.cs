@@ -84,11 +84,11 @@ namespace LSMPAK.View
             {
                 if (annolineAdded && addedJudgeMethod != _commonSetting.Calculation.JudgeMethod.Value)
                 {
-                    annotationLayer.Annotations.Clear();
                     annolineAdded = false;
                 }
                 if (!annolineAdded)
                 {
+                    annotationLayer.Annotations.Clear();
                     addedJudgeMethod = _commonSetting.Calculation.JudgeMethod.Value;
                     // 余裕線用アノテーション追加
                     var brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0070C0"));
@@ -197,7 +197,6 @@ namespace LSMPAK.View
             if ((bool)result)
             {
                 _commonSetting.Calculation.ClearMeasurementHistory_Command.Execute();
-                annotationLayer.Annotations.Clear();
                 // Makes the next Rendering add limit lines again.
                 annolineAdded = false;
             }
