@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using static ComLib.Commander;
@@ -411,10 +412,9 @@ namespace LSMPAK.View
         /// </summary>
         private void UpdateDetailDeviceItemList()
         {
-            for (int i = this.gridDetailCalc.Children.Count - 1; i >= 0; i--)
+            foreach (var oldItem in this.gridDetailCalc.Children.OfType<LSMPAK.Component.List.ListItemDetailModeCalc>().ToList())
             {
-                if (this.gridDetailCalc.Children[i] is LSMPAK.Component.List.ListItemDetailModeCalc)
-                    this.gridDetailCalc.Children.RemoveAt(i);
+                this.gridDetailCalc.Children.Remove(oldItem);
             }
 
             Style itemBorderStyle = (Style)this.TryFindResource("LsmDetailListItem");
@@ -442,15 +442,11 @@ namespace LSMPAK.View
         /// </summary>
         private void UpdateDetailSettingInfo()
         {
-            for (int i = this.gridDetailCalc.Children.Count - 1; i >= 0; i--)
+            foreach (var oldTab in this.gridDetailCalc.Children.OfType<UserControlDetailCalcTab>().ToList())
             {
-                UserControlDetailCalcTab oldTab = this.gridDetailCalc.Children[i] as UserControlDetailCalcTab;
-                if (oldTab != null)
-                {
-                    oldTab.OnQueryEditCalcSetting -= QueryEditCalcSetting;
-                    oldTab.OnQueryLoadCalcSetting -= QueryLoadCalcSetting;
-                    this.gridDetailCalc.Children.RemoveAt(i);
-                }
+                oldTab.OnQueryEditCalcSetting -= QueryEditCalcSetting;
+                oldTab.OnQueryLoadCalcSetting -= QueryLoadCalcSetting;
+                this.gridDetailCalc.Children.Remove(oldTab);
             }
 
             UserControlDetailCalcTab userControlDetailCalcTab = new UserControlDetailCalcTab();
