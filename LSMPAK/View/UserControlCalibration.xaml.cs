@@ -338,12 +338,15 @@ namespace LSMPAK.View
             {
                 return;
             }
+            // Polling is stopped while the store is awaited, so no polling tick reads its reply.
+            _commonSetting.CurrentLSMVM.Measurement.StopPolling();
             new MessageDlgWait("LSMPAK", Text("CRDKS_SearchLSMMsg2"))
             {
                 WindowStartupLocation = WindowStartupLocation.CenterScreen,
                 FuncToAwait = send,
                 Owner = mainwnd
             }.ShowDialog();
+            _commonSetting.CurrentLSMVM.Measurement.StartPolling();
             new MessageDlgNoneIcon(Text("CRDKS_Confirmation"), Text(doneKey), Text("CRDKS_OK"), "", false) { Owner = mainwnd }.ShowDialog();
             _commonSetting.CurrentLSMVM.CurrentParametersetPresetOffset_Command.Execute();
         }
