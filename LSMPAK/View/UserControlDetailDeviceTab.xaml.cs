@@ -170,19 +170,28 @@ namespace LSMPAK.View {
             } else {
 
                 // Moving to any other tab stops only the charts this tab started.
-                if (m_bUpDownChartExecuting == true) {
+                UserControl_Unloaded(sender, e);
+            }
+		}
 
-                    this._commonSetting.CurrentLSMVM.UpDownChart_RealtimeUpdate_Stop();
+		/// <summary>
+		/// Leaving the page (Home, or Settings → OK replacing this tab) stops the charts this tab
+		/// started, as moving to another tab does.
+		/// </summary>
+		private void UserControl_Unloaded(object sender, RoutedEventArgs e)
+		{
+            if (m_bUpDownChartExecuting == true) {
 
-                    m_bUpDownChartExecuting = false;
-                }
+                this._commonSetting.CurrentLSMVM.UpDownChart_RealtimeUpdate_Stop();
 
-                if (m_bParallelChartExecuting == true) {
+                m_bUpDownChartExecuting = false;
+            }
 
-                    this._commonSetting.CurrentLSMVM.ParallelChart_RealtimeUpdate_Stop();
+            if (m_bParallelChartExecuting == true) {
 
-                    m_bParallelChartExecuting = false;
-                }
+                this._commonSetting.CurrentLSMVM.ParallelChart_RealtimeUpdate_Stop();
+
+                m_bParallelChartExecuting = false;
             }
 		}
 	}
