@@ -315,7 +315,15 @@ namespace LSMPAK
             // culture dictionary loaded here.
             if (AppSettings.LanguageCulture == null || AppSettings.LanguageCulture == "")
                 startupLanguage = System.Globalization.CultureInfo.CurrentCulture.Name;
-            SetStartupLanguage(startupLanguage);
+            try
+            {
+                SetStartupLanguage(startupLanguage);
+            }
+            catch (Exception)
+            {
+                // A culture with no folder under Culture, e.g. "de-DE", falls back to en-US.
+                SetStartupLanguage("en-US");
+            }
 
             #endregion
             
