@@ -94,8 +94,11 @@ namespace LSMPAK.View
             dlg.Owner = Window.GetWindow(this);
             dlg.ShowDialog();
             // A copy may have changed sets on the instrument. The settings are reloaded and
-            // compared while this dialog stays open.
+            // compared while this dialog stays open. The reload sets the edited set back to the
+            // main one, so the set chosen for this dialog is put back after it.
+            int editParameterSetNo = _commonSetting.CurrentLSMVM.EditParameterSetNo.Value;
             _commonSetting.CurrentLSMVM.EditParameterSet.Value.TheLSMModel.LoadLSMSettingsFromLSM();
+            _commonSetting.CurrentLSMVM.EditParameterSetNo.Value = editParameterSetNo;
             _commonSetting.CurrentLSMVM.EditParameterSet.Value.TheLSMModel.IsEqualsParameterSet();
         }
 
