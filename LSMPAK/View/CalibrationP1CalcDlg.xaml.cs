@@ -62,6 +62,10 @@ namespace LSMPAK.View
         /// loaded a second time.
         /// </summary>
         private bool initialLoadMainwindow;             // メインページの遷移
+        /// <summary>
+        /// High CAL from before the wizard opened, put back on Cancel.
+        /// </summary>
+        public decimal? CalibValueP1;
         // 画面遷移
         private System.Windows.Navigation.NavigationService _naviSetting;
         /// <summary>
@@ -117,6 +121,7 @@ namespace LSMPAK.View
             }
 
             initialLoadMainwindow = true;
+            CalibValueP1 = _commonSetting.Calculation.HighCal.Value;
 
             _naviSetting.Navigate(_uriListSetting[0]);
         }
@@ -131,9 +136,10 @@ namespace LSMPAK.View
             // エラー情報表示位置の赤枠表示を戻しておく
             _commonSetting.Calculation.HighCalValid.Value = true;
             _commonSetting.Calculation.LowCalValid.Value = true;
+            _commonSetting.Calculation.HighCal.Value = CalibValueP1;
 
-            // Help text and validity flags are reset before closing because the view model is a
-            // shared instance that outlives this dialog.
+            // Help text, validity flags and High CAL are reset before closing because the view
+            // model is a shared instance that outlives this dialog.
             DialogResult = false;
         }
         // 次へボタン押下時
