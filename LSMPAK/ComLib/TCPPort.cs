@@ -144,11 +144,13 @@ namespace ComLib
 
         /// <summary>
         /// Waits for the device to stop answering ping, then to answer again, then reopens once per
-        /// second. A drop that ping never sees keeps the first loop waiting.
+        /// second. A drop that ping never sees ends the first wait after 15 s, the limit the
+        /// interface board reset gives the device on a virtual COM port.
         /// </summary>
         public override async Task Reconnect()
 		{
-			while(PortExists() == true)
+			Stopwatch StopWatch = Stopwatch.StartNew();
+			while(PortExists() == true && StopWatch.ElapsedMilliseconds <= 15000)
 			{
                 await Task.Delay(1000);
 			}

@@ -236,6 +236,16 @@ namespace LSMPAK.Tests
         }
 
         [Fact]
+        public async Task SystemResetReconnectsWhenTheDeviceNeverStopsAnsweringPing()
+        {
+            Commander c = await device.Connect();
+            Task<int> reset = c.PSYS_RESET(Commander.enumResetOption.System);
+            Assert.Same(reset, await Task.WhenAny(reset, Task.Delay(30000)));
+            Assert.Equal(0, await reset);
+            Assert.Equal("SIM_1", c.GCOND_S_NAME());
+        }
+
+        [Fact]
         public async Task AutomaticLightAdjustmentCommandsAreAccepted()
         {
             Commander c = await device.Connect();
